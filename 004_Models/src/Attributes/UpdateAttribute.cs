@@ -1,0 +1,11 @@
+using System;
+
+namespace Models.Attributes
+{
+    /// <summary>
+    /// Marker attribute with no members; it carries no data of its own.
+    /// </summary>
+    public class UpdateAttribute : Attribute
+    {
+    }
+}
