@@ -76,12 +76,8 @@ namespace Models.Collections
 
             if (filter.Projects.Count > 0)
             {
-                // Applied one after another, so with two or more projects the result can only hold
-                // tasks that pass every project filter.
-                foreach (var project in filter.Projects)
-                {
-                    filteredTask = filteredTask.filterByProject(project.Id);
-                }
+                // A task in any one of the selected projects remains.
+                filteredTask = new Task(filteredTask.Where(t => filter.Projects.Any(p => p.Id == t.ProjectId)).ToList());
             }
 
             if (filter.Effort.Count > 0)

@@ -40,9 +40,8 @@ namespace Models.Collections
 
             if (lowerValue != null && higherValue != null)
             {
-                // Half the gap, not the midpoint: with neighbours at 1000 and 3000 this gives
-                // 1000, not 2000.
-                result = ((long)higherValue.ListPosition - (long)lowerValue.ListPosition) / 2;
+                // The midpoint: with neighbours at 1000 and 3000 this gives 2000.
+                result = ((long)higherValue.ListPosition + (long)lowerValue.ListPosition) / 2;
             }
             else if (lowerValue != null)
             {
@@ -76,7 +75,7 @@ namespace Models.Collections
 
         /// <summary>
         /// Adds the group and then recurses into its children; items are appended to the
-        /// joinedGroups passed in, and Concat can repeat them.
+        /// joinedGroups passed in, each group once.
         /// </summary>
         public Group getChildGroupAndChildGroups(string id, Group allGroups, Group joinedGroups)
         {
@@ -86,9 +85,7 @@ namespace Models.Collections
 
             foreach(Entities.Group childGroup in childGroups)
             {
-                // Concat joins joinedGroups with the recursive result, which already contains
-                // joinedGroups, so every pass repeats the entries gathered so far.
-                joinedGroups = new Group((joinedGroups.Concat(getChildGroupAndChildGroups(childGroup.Id, allGroups, joinedGroups))).ToList());
+                getChildGroupAndChildGroups(childGroup.Id, allGroups, joinedGroups);
             }
 
             return joinedGroups;

@@ -91,7 +91,7 @@ namespace Models.Collections
                 // dropped, as is one in an archived group.
                 if (t.GroupId != null)
                 {
-                    Group group = groups.get(t.GroupId) as Group;
+                    Entities.Group group = groups.get(t.GroupId) as Entities.Group;
                     return group != null && !group.Archived;
                 }
                 return true;
@@ -253,7 +253,7 @@ namespace Models.Collections
         /// </summary>
         public Task filterByImportant()
         {
-            return new Task(this.Where(t => t.Importance == Importance.HIGH).ToList());
+            return new Task(this.Where(t => t.Importance == Importance.IMPORTANT).ToList());
         }
 
 		/// <summary>
@@ -386,9 +386,7 @@ namespace Models.Collections
         {
             return new Task(this.Where(t =>
              {
-                // SingleOrDefault throws when two or more assignees match the predicate, so a task
-                // with several other assignees raises an exception rather than being kept.
-                if (t.Assigned == null || (t.Assigned != null && t.Assigned.SingleOrDefault(ta => ta.UserId != userId) != null))
+                if (t.Assigned == null || t.Assigned.All(ta => ta.UserId != userId))
                 {
                     return true;
                 }

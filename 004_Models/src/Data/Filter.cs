@@ -101,8 +101,7 @@ namespace Models.Data
         }
 
         /// <summary>
-        /// Resets all criteria except ProjectId and Effort; each Clear also raises IsApplied on its
-        /// own.
+        /// Resets all criteria except ProjectId; each Clear also raises IsApplied on its own.
         /// </summary>
         public void clear() {
             Attachments = false;
@@ -112,6 +111,7 @@ namespace Models.Data
             Assigned.Clear();
             Words.Clear();
             Projects.Clear();
+            Effort.Clear();
             OnPropertyChanged("IsApplied");
         }
 

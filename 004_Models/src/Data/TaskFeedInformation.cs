@@ -1,7 +1,6 @@
 using System.ComponentModel;
 using Models.Collections;
 using Models.Enums;
-using Models.Entities;
 
 namespace Models.Data
 {

@@ -39,13 +39,12 @@ namespace Models.Entities
         }
 
         /// <summary>
-        /// UserId gets createdBy and ByUserId gets userId, which is the reverse of what the
-        /// parameter names suggest.
+        /// userId is assigned by createdBy.
         /// </summary>
         public Assignment(string createdBy, string userId)
         {
-            UserId = createdBy;
-            ByUserId = userId;
+            UserId = userId;
+            ByUserId = createdBy;
         }
 
         /// <summary>

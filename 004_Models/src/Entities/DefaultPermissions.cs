@@ -7,7 +7,7 @@ namespace Models.Entities
 	/// </summary>
 	public class DefaultPermissions
 	{
-		public Permissions NormalProject { get; set; }	
-		public Permissions TemplateProject { get; set; }
+		public Collections.Permissions NormalProject { get; set; }	
+		public Collections.Permissions TemplateProject { get; set; }
 	}
 }

@@ -1,7 +1,6 @@
 using Models.Enums;
 using Models.TypeConverter;
 using Newtonsoft.Json;
-using Offline_Data.Model;
 using System;
 using System.Collections.Generic;
 
@@ -184,7 +183,7 @@ namespace Models.Entities
         /// <param name="key"></param>
         private void setValue(string key, int value)
         {
-            this.Add(key, value);
+            this[key] = value == 1;
         }
 
 

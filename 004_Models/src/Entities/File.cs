@@ -1,8 +1,6 @@
 using Models.Enums;
-using Models.Observables;
 using Models.TypeConverter;
 using Newtonsoft.Json;
-using Offline_Data.Model;
 using System;
 using System.ComponentModel;
 using System.IO;

@@ -1,8 +1,6 @@
 using Models.Attributes;
 using Models.Enums;
-using Models.Observables;
 using Newtonsoft.Json;
-using Offline_Data.Model;
 using System;
 
 namespace Models.Entities

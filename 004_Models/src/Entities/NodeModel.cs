@@ -1,8 +1,6 @@
 using Models.Data;
 using Models.Enums;
-using Models.Observables;
 using Newtonsoft.Json;
-using Offline_Data.Model;
 using System;
 using System.Collections.Generic;
 

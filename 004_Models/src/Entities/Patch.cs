@@ -37,7 +37,7 @@ namespace Models.Entities
 		}
 
 		[JsonProperty(PropertyName="_p0")]
-		public Object P0 {
+		public dynamic P0 {
 			get {
 				return _p0;
 			}

@@ -26,7 +26,7 @@ namespace Models.Entities
     private DateTime? _archivedAt = null;
     private long? _membersLimit = null;
     private ProjectType _type;
-    private Permissions _permissions;
+    private Collections.Permissions _permissions;
     private ProjectVisibility _visibility = ProjectVisibility.PRIVATE;
 
     [JsonProperty(PropertyName = "name")]
@@ -133,7 +133,7 @@ namespace Models.Entities
       }
       if (SerializedPermissions != null)
       {
-        Permissions = Newtonsoft.Json.JsonConvert.DeserializeObject<Permissions>(SerializedPermissions);
+        Permissions = Newtonsoft.Json.JsonConvert.DeserializeObject<Collections.Permissions>(SerializedPermissions);
       }
     }
 
@@ -147,7 +147,7 @@ namespace Models.Entities
     public string SerializedPermissions { get; private set; }
 
     [Ignore]
-    public Permissions Permissions { get { return _permissions; } set { _permissions = value; OnPropertyChanged("Permissions"); } }
+    public Collections.Permissions Permissions { get { return _permissions; } set { _permissions = value; OnPropertyChanged("Permissions"); } }
     /// <summary>
     /// Newtonsoft calls this by name convention; returning false keeps Permissions out of the JSON,
     /// so it is stored locally but never sent.

@@ -56,15 +56,14 @@ namespace Models.Entities
     }
 
     /// <summary>
-    /// Builds from a server object; the role is read from "permissionsGroup" while JSON uses
-    /// "permissionGroup".
+    /// Builds from a server object; the role is read from "permissionGroup".
     /// </summary>
     public ProjectMember(dynamic attributes)
     {
       Id = attributes._id;
       UserId = attributes.userId;
       var permissionGroup = PermissionGroup.DEFAULT;
-      var permissionGroupConvert = (string)attributes.permissionsGroup;
+      var permissionGroupConvert = (string)attributes.permissionGroup;
       // An unknown or missing name makes TryParse fail and set its out value to
       // default(PermissionGroup), which replaces the DEFAULT assigned above.
       Enum.TryParse(permissionGroupConvert, ignoreCase: true, result: out permissionGroup);

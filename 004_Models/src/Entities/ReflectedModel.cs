@@ -129,7 +129,7 @@ namespace Models.Entities
                             object val = null;
                             if (value != null)
                             {
-                                TypeConverter converter = TypeDescriptor.GetConverter(underlyingType);
+                                System.ComponentModel.TypeConverter converter = TypeDescriptor.GetConverter(underlyingType);
                                 val = converter.ConvertFrom(value);
                             }
 

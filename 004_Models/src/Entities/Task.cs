@@ -119,7 +119,7 @@ namespace Models.Entities
     [JsonProperty(PropertyName = "dueAt")]
     public UserDate DueAt { get { return _dueAt; } set { _dueAt = value; OnPropertyChanged("DueAt"); } }
 
-    public Task(dynamic attributes) : base(attributes)
+    public Task(dynamic attributes) : base((object)attributes)
     {
     }
 

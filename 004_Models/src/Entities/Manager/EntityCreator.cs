@@ -19,9 +19,9 @@ namespace Models.Entities.Manager
         /// Returns null for types without a case below. attributes is dynamic, so the constructor
         /// overload is chosen at run time.
         /// </summary>
-        public Offline_Data.Model.Model buildEntity(EntityType type, dynamic attributes)
+        public Model buildEntity(EntityType type, dynamic attributes)
         {
-            Offline_Data.Model.Model newModel = null;
+            Model newModel = null;
 
             switch (type)
             {

@@ -3,26 +3,18 @@ using System.Collections.Generic;
 using System.ComponentModel;
 using System.Linq;
 using System.Threading.Tasks;
-using Models.Entities.Factories;
 using Models.Enums;
 using Models.Collections;
 using Models.Entities;
 using Models.Interfaces;
 using Offline_Data;
-using Models.Providers.Services;
-using Models.Providers.Services.Interfaces;
 using Offline_Data.Interfaces;
 using Models.Entities.Messages;
 using Models.Entities.Patches;
 using System.Collections.Specialized;
-using PropertyChanged;
-using Models.Entities.Populators;
 using Utilities;
-using Models.Exceptions;
-using Utilities.Implementations;
 using GalaSoft.MvvmLight.Messaging;
 using GalaSoft.MvvmLight;
-using Models.Entities.Messages.Messages;
 
 namespace Models.Entities.Manager
 {
@@ -211,7 +203,7 @@ namespace Models.Entities.Manager
                 };
             } else if(type == EntityType.TASK)
             {
-                var task = entity as Models.Task;
+                var task = entity as Models.Entities.Task;
 
                 task.Assigned.CollectionChanged += (sender, e) =>
                 {
@@ -479,7 +471,7 @@ namespace Models.Entities.Manager
         /// </summary>
         public void update(Model entity, ClientMessage message, bool sendToServer = true)
         {
-            this.patcher.applyPatches(entity, message.Data.patches);
+            this.patcher.applyPatches(entity, ((dynamic)message.Data).patches);
             this.saveEntity(entity);
 
             if (sendToServer)
@@ -554,7 +546,7 @@ namespace Models.Entities.Manager
             {
                 foreach (ProjectMember member in changeEvent.OldItems)
                 {
-                    if (member.Id.Equals(this.getAuthenticatedUser().Id))
+                    if (member.UserId.Equals(this.getAuthenticatedUser().Id))
                     {
                         this.clearProjectFromDatabase(project);
                     }
@@ -582,7 +574,8 @@ namespace Models.Entities.Manager
 
             foreach (var task in tasksWithAssigned)
             {
-                task.Assigned = null;
+                foreach (var assignment in task.Assigned.Where(a => a.UserId == member.UserId).ToList())
+                    task.Assigned.Remove(assignment);
             }
 
             // Union saves a task once even when the member was both assigned to it and following

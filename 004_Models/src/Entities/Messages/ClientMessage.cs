@@ -2,7 +2,6 @@ using Offline_Data.Interfaces;
 using Models.Enums;
 using System;
 using Newtonsoft.Json;
-using System.Runtime.Serialization;
 
 namespace Models.Entities.Messages
 {

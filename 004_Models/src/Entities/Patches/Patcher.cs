@@ -158,7 +158,7 @@ namespace Models.Entities.Patches
 				if(attributeName.Equals("permissions",StringComparison.InvariantCultureIgnoreCase)){
 					//since permissions and features don't change too often the API returns objects rather than deltas
 					if(patchVal is JObject){
-						Permissions newPermissions = (patchVal as JObject).ToObject(typeof(Permissions)) as Permissions;
+						Collections.Permissions newPermissions = (patchVal as JObject).ToObject(typeof(Collections.Permissions)) as Collections.Permissions;
 						if(entity is Project){
 							((Project)entity).Permissions = newPermissions;
 						}

@@ -16,6 +16,6 @@ namespace Models.Entities.Patches
     }
 
     [Newtonsoft.Json.JsonProperty(PropertyName = "_p0")]
-    public object P0 { get { return _p0; } set { _p0 = value; } }
+    public dynamic P0 { get { return _p0; } set { _p0 = value; } }
   }
 }

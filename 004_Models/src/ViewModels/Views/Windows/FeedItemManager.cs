@@ -75,7 +75,7 @@ namespace ViewModels.Views.Windows
 		{
 			if (feedItems.ContainsKey (taskId))
 			{
-				Task.Run (() => {
+				System.Threading.Tasks.Task.Run (() => {
 					TaskFeedInformation feedInformation = feedItems [taskId];
 					FeedItemEvents.getFeedItems (feedInformation, taskId);
 				});
@@ -93,7 +93,7 @@ namespace ViewModels.Views.Windows
 				feedItems.Add (taskId,feedInformation);
 				// The feed is returned empty right away and filled in the background, so callers
 				// must expect it to grow after this returns.
-				Task.Run (() => {
+				System.Threading.Tasks.Task.Run (() => {
 					FeedItemEvents.getFeedItems (feedInformation, taskId);
 				});
 			}

@@ -1,0 +1,36 @@
+using System;
+using System.ComponentModel;
+using System.Globalization;
+using Newtonsoft.Json.Linq;
+
+namespace Models.TypeConverter
+{
+    /// <summary>
+    /// Lets TypeDescriptor turn a JSON array into the typed collection T.
+    /// </summary>
+    public class ArrayConverter<T> : System.ComponentModel.TypeConverter
+    {
+        public override bool CanConvertFrom(ITypeDescriptorContext context, Type sourceType)
+        {
+            return typeof(JArray).IsAssignableFrom(sourceType) || base.CanConvertFrom(context, sourceType);
+        }
+
+        /// <summary>
+        /// Converts to nothing: Json.NET writes a type whose converter converts to string as a
+        /// plain string, and these types must keep their JSON form.
+        /// </summary>
+        public override bool CanConvertTo(ITypeDescriptorContext context, Type destinationType)
+        {
+            return false;
+        }
+
+        public override object ConvertFrom(ITypeDescriptorContext context, CultureInfo culture, object value)
+        {
+            if (value is JArray)
+            {
+                return ((JArray)value).ToObject<T>();
+            }
+            return base.ConvertFrom(context, culture, value);
+        }
+    }
+}
