@@ -527,7 +527,7 @@ namespace Models.Entities.Manager
         {
             if (this.collections[entityType].get(entity.Id) != null)
             {
-                this.collections[entityType].Remove(entity);
+                this.collections[entityType].Remove((dynamic)entity);
             }
 
             this.databaseManager.removeEntity(entity);
