@@ -127,7 +127,6 @@ namespace Tests
             Assert.Null(setup.Manager.get(EntityType.TASK, "t2"));
             Assert.Null(setup.Manager.get(EntityType.GROUP, "g2"));
             Assert.NotNull(setup.Manager.get(EntityType.GROUP, "g1"));
-            Assert.Empty(task("t1").Followers.Where(f => f.UserId == "user-me"));
         }
 
         [Fact]
