@@ -1,7 +1,5 @@
-using ValneTia.Exceptions.ConnectionProblems;
-using ValneTia.GUI.common;
-using ValneTia.Models.Entities;
-using ValneTia.Models.Enums;
+using Models.Entities;
+using Models.Enums;
 using ValneTia.Responses;
 using Logging;
 using Logging.Interfaces;
@@ -13,11 +11,8 @@ using System.Collections.ObjectModel;
 using System.Linq;
 using System.Windows.Controls;
 using Microsoft.Office.Interop.Outlook;
-using Microsoft.Office.Tools.Outlook;
 using System.Windows.Media.Imaging;
 using System.Windows;
-using ValneTia.Utils;
-using ValneTia.Factories;
 using static ValneTia.Responses.GetProjectsResponse;
 
 namespace ValneTia.GUI

@@ -90,6 +90,7 @@ namespace ValneTia.GUI
         {
             this.ErrorMessage = null;
             this.IsLoggingIn = true;
+            this.ProxySettings.SaveSettings();
 
             // The login call runs on a pool thread so the add-in's UI stays responsive. Username
             // and password are trimmed first, so surrounding spaces are never sent.
@@ -133,6 +134,7 @@ namespace ValneTia.GUI
             {
                 this.clearTextBoxValues();
                 this.handlerService.Authentication.handleSuccessfulAuthentication(result);
+                this.LoginSuccessful?.Invoke(this, new LoginSuccessEventArgs(result.Data));
             }
             else
             {

@@ -4,7 +4,7 @@ using Logging;
 using Microsoft.Office.Interop.Outlook;
 using Models.Entities;
 using Prism.Commands;
-using Responses;
+using ValneTia.Responses;
 using Service_Connectors;
 using Services;
 using System;
@@ -230,31 +230,32 @@ namespace ValneTia.GUI
         /// </summary>
         public async void doTaskCreate()
         {
+            CreateProjectId = CreateTaskVM.ProjectId;
             if (CreateTaskVM.IsNewProject)
             {
                 Project newProject = new Project();
                 newProject.Id = System.Guid.NewGuid().ToString();
                 newProject.Name = CreateTaskVM.NewProjectTitle;
-                // The new project gets a client-generated id, but the group step then reads
-                // CreateTaskVM.ProjectId and not newProject.Id.
+                // The new project gets a client-generated id, which the group and task steps use.
                 bool created = await this.services.Projects.createNewProject(newProject);
                 if (!created)
                 {
                     showProjectCreateError();
                     return;
                 }
+                CreateProjectId = newProject.Id;
             }
 
             // This call is not awaited, because maybeDoGroupCreate is async void. Exceptions from
             // it cannot be seen here.
-            maybeDoGroupCreate(CreateTaskVM.ProjectId);
+            maybeDoGroupCreate(CreateProjectId);
         }
 
         private async void maybeDoGroupCreate(string projectId)
         {
             if (CreateTaskVM.IsNewGroup)
             {
-                Models.Entities.Group newGroup = new Models.Entities.Group();
+                global::Models.Entities.Group newGroup = new global::Models.Entities.Group();
                 newGroup.Id = System.Guid.NewGuid().ToString();
                 newGroup.Name = CreateTaskVM.NewGroupName;
                 newGroup.ProjectId = projectId;
@@ -282,8 +283,7 @@ namespace ValneTia.GUI
         private void showGroupCreateError()
         {
             this.ErrorMessage = "There was a problem creating the new group.";
-            // Retry reruns only the group step and passes CreateProjectId. That property is never
-            // set in this class, so the project id it receives depends on other callers.
+            // Retry reruns only the group step, in the project that doTaskCreate chose or created.
             ErrorAction = new DelegateCommand<string>(param => maybeDoGroupCreate(CreateProjectId), param => CanRetryFetch);
             ErrorCancel = new DelegateCommand<string>(param => CancelTaskCreate(), param => CanRetryFetch);
         }
@@ -338,14 +338,14 @@ namespace ValneTia.GUI
             //loop the mailitems to get new tasks for each
             if (_mailItems.Count == 1)
             {
-                var task = new Models.Entities.Task
+                var task = new global::Models.Entities.Task
                 {
                     Id = System.Guid.NewGuid().ToString(),
                     Name = CreateTaskVM.TaskTitle,
                     Notes = CreateTaskVM.TaskDescription,
                     ProjectId = projectId,
                     GroupId = Convert.ToString(groupId),
-                    Importance = CreateTaskVM.IsImportant ? Models.Enums.Importance.IMPORTANT : Models.Enums.Importance.NONE,
+                    Importance = CreateTaskVM.IsImportant ? global::Models.Enums.Importance.IMPORTANT : global::Models.Enums.Importance.NONE,
                     Size = CreateTaskVM.SelectedEffortItem.Value,
                     StartAt = CreateTaskVM.StartDate,
                     DueAt = CreateTaskVM.DueDate
@@ -358,14 +358,14 @@ namespace ValneTia.GUI
             {
                 foreach (var mailitem in _mailItems)
                 {
-                    var task = new Models.Entities.Task
+                    var task = new global::Models.Entities.Task
                     {
                         Id = System.Guid.NewGuid().ToString(),
                         Name = mailitem.Subject,
                         Notes = mailitem.Body,
                         ProjectId = projectId,
                         GroupId = Convert.ToString(groupId),
-                        Importance = CreateTaskVM.IsImportant ? Models.Enums.Importance.IMPORTANT : Models.Enums.Importance.NONE,
+                        Importance = CreateTaskVM.IsImportant ? global::Models.Enums.Importance.IMPORTANT : global::Models.Enums.Importance.NONE,
                         Size = CreateTaskVM.SelectedEffortItem.Value,
                         StartAt = CreateTaskVM.StartDate,
                         DueAt = CreateTaskVM.DueDate
