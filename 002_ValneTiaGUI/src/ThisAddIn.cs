@@ -37,6 +37,11 @@ namespace ValneTia
         {
             Globals.ThisAddIn = this;
             Dispatcher = Dispatcher.CurrentDispatcher;
+            // Outlook has no WPF Application; one is made so the views' pack URIs resolve.
+            if (System.Windows.Application.Current == null)
+            {
+                new System.Windows.Application { ShutdownMode = System.Windows.ShutdownMode.OnExplicitShutdown };
+            }
             Settings settings = Settings.Default;
 
             LoginViewModel login = null;
