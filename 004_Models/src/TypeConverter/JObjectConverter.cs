@@ -6,14 +6,14 @@ using Newtonsoft.Json.Linq;
 namespace Models.TypeConverter
 {
     /// <summary>
-    /// Lets TypeDescriptor turn a JSON object into a T, as Model.push and ReflectedModel's indexer
-    /// do when loose JSON reaches a typed list or property.
+    /// Lets TypeDescriptor turn a JSON token of kind TToken into a T, as Model.push and
+    /// ReflectedModel's indexer do when loose JSON reaches a typed list or property.
     /// </summary>
-    public class JObjectConverter<T> : System.ComponentModel.TypeConverter
+    public abstract class JTokenConverter<TToken, T> : System.ComponentModel.TypeConverter where TToken : JToken
     {
         public override bool CanConvertFrom(ITypeDescriptorContext context, Type sourceType)
         {
-            return typeof(JObject).IsAssignableFrom(sourceType) || base.CanConvertFrom(context, sourceType);
+            return typeof(TToken).IsAssignableFrom(sourceType) || base.CanConvertFrom(context, sourceType);
         }
 
         /// <summary>
@@ -27,11 +27,25 @@ namespace Models.TypeConverter
 
         public override object ConvertFrom(ITypeDescriptorContext context, CultureInfo culture, object value)
         {
-            if (value is JObject)
+            if (value is TToken)
             {
-                return ((JObject)value).ToObject<T>();
+                return ((TToken)value).ToObject<T>();
             }
             return base.ConvertFrom(context, culture, value);
         }
+    }
+
+    /// <summary>
+    /// A JSON object becomes the model T.
+    /// </summary>
+    public class JObjectConverter<T> : JTokenConverter<JObject, T>
+    {
+    }
+
+    /// <summary>
+    /// A JSON array becomes the typed collection T.
+    /// </summary>
+    public class ArrayConverter<T> : JTokenConverter<JArray, T>
+    {
     }
 }
