@@ -1,6 +1,7 @@
 using System.Collections;
 using System.Collections.Generic;
 using Models.Entities;
+using Models.Entities.Patches;
 using Newtonsoft.Json.Linq;
 
 namespace Utilities
@@ -44,18 +45,7 @@ namespace Utilities
                 {
                     return new Dictionary<string, object>((IDictionary<string, object>)criteria);
                 }
-                var result = new Dictionary<string, object>();
-                if (criteria != null)
-                {
-                    foreach (var property in criteria.GetType().GetProperties())
-                    {
-                        if (property.GetIndexParameters().Length == 0)
-                        {
-                            result[property.Name] = property.GetValue(criteria, null);
-                        }
-                    }
-                }
-                return result;
+                return criteria == null ? new Dictionary<string, object>() : Patcher.ToPropertyDictionary(criteria);
             }
 
             private static object fieldValue(object item, string field)
