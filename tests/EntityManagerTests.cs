@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using System.Linq;
 using Models.Entities;
 using Models.Enums;
-using Newtonsoft.Json.Linq;
 using Tests.Support;
 using Xunit;
 
@@ -38,7 +37,7 @@ namespace Tests
         {
             var created = (Task)setup.Manager.create(EntityType.TASK, new Dictionary<string, object>
             {
-                { "name", "Call back" }, { "projectId", "p1" }, { "importance", "IMPORTANT" }, { "assigned", new JArray() },
+                { "name", "Call back" }, { "projectId", "p1" }, { "importance", "IMPORTANT" },
             });
 
             Assert.Same(created, setup.Manager.get(EntityType.TASK, created.Id));
@@ -62,6 +61,8 @@ namespace Tests
             Assert.Null(setup.Manager.get(EntityType.GROUP, "g9"));
             Assert.False(setup.Database.Saved.ContainsKey(kept.Id));
             Assert.Empty(setup.Queue.Events);
+            var user = (AuthenticatedUser)setup.Manager.createInMemory(EntityType.AUTHENTICATED_USER, new Dictionary<string, object> { { "_id", "user-zed" }, { "Fullname", "Zed" } });
+            Assert.Equal("Zed", user.Fullname);
         }
 
         [Fact]
@@ -121,11 +122,13 @@ namespace Tests
         [Fact]
         public void TheSignedInUserMovedToAssignedTasksKeepsOnlyTheirAssignedTasks()
         {
+            setup.Manager.create(EntityType.TASK, new Dictionary<string, object> { { "_id", "t4" }, { "projectId", "p1" }, { "groupId", "g1" } }, false);
             project("p1").Members.Single(m => m.UserId == "user-me").PermissionGroup = PermissionGroup.ASSIGNED_TASKS;
 
             Assert.NotNull(setup.Manager.get(EntityType.TASK, "t1"));
             Assert.Null(setup.Manager.get(EntityType.TASK, "t2"));
             Assert.Null(setup.Manager.get(EntityType.GROUP, "g2"));
+            Assert.Null(setup.Manager.get(EntityType.TASK, "t4"));
             Assert.NotNull(setup.Manager.get(EntityType.GROUP, "g1"));
         }
 

@@ -62,7 +62,7 @@ namespace Tests
             Assert.False(stored.DueAt.IsTimeSet);
             Assert.Equal(new[] { "email" }, stored.Tags);
             Assert.Equal("user-bob", stored.Followers.Single().UserId);
-            Assert.Null(stored.Assigned);
+            Assert.Empty(stored.Assigned);
         }
 
         [Fact]

@@ -70,7 +70,7 @@ namespace ModelsExample
             var created = (Task)manager.create(EntityType.TASK, new Dictionary<string, object>
             {
                 { "name", "Reply to the customer" }, { "projectId", project.Id },
-                { "importance", "IMPORTANT" }, { "assigned", new JArray() },
+                { "importance", "IMPORTANT" },
             });
             Console.WriteLine("created task {0} \"{1}\" in {2}", created.Id, created.Name, project.Name);
 

@@ -22,7 +22,7 @@ namespace Models.Entities
 		private DefaultPermissions _defaultPermissions;
 		private Features _features;
 
-		public AuthenticatedUser(List<AuthenticatedUser> list) : base(list)
+		public AuthenticatedUser(object attributes) : base(attributes)
 		{
 		}
 

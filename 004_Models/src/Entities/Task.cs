@@ -86,7 +86,7 @@ namespace Models.Entities
 
     [Ignore]
     [JsonProperty(PropertyName = "assigned")]
-    public Assigned Assigned { get { return _assigned; } set { _assigned = value; OnPropertyChanged("Assigned"); } }
+    public Assigned Assigned { get { return _assigned ?? (_assigned = new Assigned()); } set { _assigned = value; OnPropertyChanged("Assigned"); } }
 
     [JsonProperty(PropertyName = "projectListPosition")]
     public long? ProjectListPosition { get { return _projectListPosition; } set { _projectListPosition = value; OnPropertyChanged("ProjectListPosition"); } }
@@ -231,7 +231,7 @@ namespace Models.Entities
       SerializedStartAt = Newtonsoft.Json.JsonConvert.SerializeObject(StartAt);
       SerializedDueAt = Newtonsoft.Json.JsonConvert.SerializeObject(DueAt);
       SerializedComments = Newtonsoft.Json.JsonConvert.SerializeObject(Comments);
-      // Repeats, StartAt, DueAt, Assigned and CoverImage have no lazy default, so null is stored
+      // Repeats, StartAt, DueAt and CoverImage have no lazy default, so null is stored
       // as the text "null".
       SerializedRepeats = Newtonsoft.Json.JsonConvert.SerializeObject(Repeats);
       SerializedCoverImage = Newtonsoft.Json.JsonConvert.SerializeObject(CoverImage);

@@ -379,16 +379,17 @@ namespace Models.Entities.Manager
 
         /// <summary>
         /// Used when the authenticated user may only see assigned tasks. It drops that user's
-        /// unassigned tasks in the project and the groups those tasks belong to.
+        /// unassigned tasks in the project and the groups of those tasks that hold none of theirs.
         /// </summary>
         private void removeUnassignedTasksAndGroupsWithNoAssignedTasks(Project project)
         {
             Models.Collections.Task taskCollection = this.getCollection(EntityType.TASK);
             var tasks = taskCollection.filterByProject(project.Id).filterByNotAssigned(this.authenticatedUser.Id) as Models.Collections.Task;
             Models.Collections.Group groupCollection = this.getCollection(EntityType.GROUP);
-            // The groups are resolved from the task list before anything is removed, because the
-            // group ids come from those tasks.
-            var groups = groupCollection.filterByGroupIds(tasks.getGroupIds()) as Models.Collections.Group;
+            // The groups are resolved from the task lists before anything is removed, because the
+            // group ids come from those tasks; a group that still holds an assigned task stays.
+            var assignedGroupIds = taskCollection.filterByProject(project.Id).filterByAssigned(this.authenticatedUser.Id).getGroupIds();
+            var groups = groupCollection.filterByGroupIds(tasks.getGroupIds().Except(assignedGroupIds).ToList()) as Models.Collections.Group;
 
             foreach (var group in groups)
             {
