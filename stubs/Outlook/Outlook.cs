@@ -1,6 +1,7 @@
 // Stand-in for Microsoft.Office.Interop.Outlook (Outlook, the host of the add-in), which no registry
 // serves: only the members the add-in calls, written from its callers. Outlook itself hands these
-// in; the Memory* classes are plain in-memory mail so the add-in's code can run without Outlook.
+// in; the Memory* classes are a plain in-memory application, explorer, selection and mail so the
+// add-in's code can run without Outlook.
 using System.Collections;
 using System.Collections.Generic;
 using System.IO;
@@ -55,6 +56,41 @@ namespace Microsoft.Office.Interop.Outlook
         int Size { get; }
 
         void SaveAsFile(string path);
+    }
+
+    public class MemoryApplication : Application
+    {
+        private readonly MemoryExplorer explorer = new MemoryExplorer();
+
+        public Explorer ActiveExplorer()
+        {
+            return explorer;
+        }
+    }
+
+    public class MemoryExplorer : Explorer
+    {
+        private MemorySelection selection = new MemorySelection(new object[0]);
+
+        public Selection Selection { get { return selection; } }
+
+        public event ExplorerEvents_10_SelectionChangeEventHandler SelectionChange;
+
+        /// <summary>
+        /// Selects these items instead of the current ones and tells the listeners.
+        /// </summary>
+        public void Select(IEnumerable<object> items)
+        {
+            selection = new MemorySelection(items);
+            SelectionChange?.Invoke();
+        }
+    }
+
+    public class MemorySelection : List<object>, Selection
+    {
+        public MemorySelection(IEnumerable<object> items) : base(items)
+        {
+        }
     }
 
     public class MemoryMailItem : MailItem
