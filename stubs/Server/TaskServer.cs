@@ -1,5 +1,6 @@
 // Stand-in for the ValneTia task server, which cannot be had here. It keeps users, projects,
 // groups, tasks and uploaded files in memory and does what each call asks, on 127.0.0.1 only.
+// It also answers the web app's pages that the add-in opens, with plain pages made from its data.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -102,8 +103,9 @@ namespace ValneTiaServer
         {
             public readonly int Status;
             public readonly object Body;
+            public readonly string ContentType;
 
-            public Reply(int status, object body) { Status = status; Body = body; }
+            public Reply(int status, object body, string contentType = null) { Status = status; Body = body; ContentType = contentType; }
         }
 
         private static Reply error(int status, string code)
@@ -147,6 +149,10 @@ namespace ValneTiaServer
                 response.ContentType = "application/json";
                 bytes = Encoding.UTF8.GetBytes(JsonConvert.SerializeObject(reply.Body));
             }
+            else if (reply.ContentType != null)
+            {
+                response.ContentType = reply.ContentType;
+            }
             response.ContentLength64 = bytes.Length;
             response.OutputStream.Write(bytes, 0, bytes.Length);
             response.Close();
@@ -160,6 +166,11 @@ namespace ValneTiaServer
             if (call == "POST auth")
             {
                 return signIn(JObject.Parse(Encoding.UTF8.GetString(body)));
+            }
+            // The web app's pages are opened in a browser, which has no token.
+            if (request.HttpMethod == "GET" && (path[0] == "jump" || path[0] == "projects" && (path.Length == 2 || path.Length == 4 && path[2] == "task")))
+            {
+                return page(path);
             }
             JObject user = signedInUser(request);
             switch (call)
@@ -186,6 +197,50 @@ namespace ValneTiaServer
                     break;
             }
             throw error(404, "NOT_FOUND");
+        }
+
+        /// <summary>
+        /// A plain page for jump/{name}, projects/{projectId} or projects/{projectId}/task/{taskId}.
+        /// </summary>
+        private Reply page(string[] path)
+        {
+            var html = new StringBuilder();
+            if (path[0] == "jump")
+            {
+                html.AppendFormat("<h1>{0}</h1><p>Stands for the web app's page {0}.</p>", WebUtility.HtmlEncode(path.Length > 1 ? path[1] : ""));
+            }
+            else
+            {
+                JObject project = Data.Find(Data.Projects, path[1]);
+                if (project == null)
+                {
+                    throw error(404, "PROJECT_NOT_FOUND");
+                }
+                if (path.Length == 2)
+                {
+                    html.AppendFormat("<h1>{0}</h1><ul>", WebUtility.HtmlEncode((string)project["name"]));
+                    foreach (var task in Data.Tasks.Where(t => (string)t["projectId"] == path[1]))
+                    {
+                        html.AppendFormat("<li>{0}</li>", WebUtility.HtmlEncode((string)task["name"]));
+                    }
+                }
+                else
+                {
+                    JObject task = Data.Find(Data.Tasks, path[3]);
+                    if (task == null || (string)task["projectId"] != path[1])
+                    {
+                        throw error(404, "TASK_NOT_FOUND");
+                    }
+                    html.AppendFormat("<h1>{0}</h1><pre>{1}</pre><ul>", WebUtility.HtmlEncode((string)task["name"]), WebUtility.HtmlEncode((string)task["notes"]));
+                    foreach (var attachment in (task["attachments"] as JArray) ?? new JArray())
+                    {
+                        JObject file = Data.Files[(string)attachment["_id"]];
+                        html.AppendFormat("<li><a href=\"{0}\">{1}</a></li>", WebUtility.HtmlEncode((string)file["url"]), WebUtility.HtmlEncode((string)file["filename"]));
+                    }
+                }
+                html.Append("</ul>");
+            }
+            return new Reply(200, Encoding.UTF8.GetBytes("<!DOCTYPE html><html><body>" + html + "</body></html>"), "text/html; charset=utf-8");
         }
 
         private Reply signIn(JObject credentials)
