@@ -384,11 +384,12 @@ namespace Models.Entities.Manager
         private void removeUnassignedTasksAndGroupsWithNoAssignedTasks(Project project)
         {
             Models.Collections.Task taskCollection = this.getCollection(EntityType.TASK);
-            var tasks = taskCollection.filterByProject(project.Id).filterByNotAssigned(this.authenticatedUser.Id) as Models.Collections.Task;
+            var projectTasks = taskCollection.filterByProject(project.Id);
+            var tasks = projectTasks.filterByNotAssigned(this.authenticatedUser.Id) as Models.Collections.Task;
             Models.Collections.Group groupCollection = this.getCollection(EntityType.GROUP);
             // The groups are resolved from the task lists before anything is removed, because the
             // group ids come from those tasks; a group that still holds an assigned task stays.
-            var assignedGroupIds = taskCollection.filterByProject(project.Id).filterByAssigned(this.authenticatedUser.Id).getGroupIds();
+            var assignedGroupIds = projectTasks.filterByAssigned(this.authenticatedUser.Id).getGroupIds();
             var groups = groupCollection.filterByGroupIds(tasks.getGroupIds().Except(assignedGroupIds).ToList()) as Models.Collections.Group;
 
             foreach (var group in groups)
