@@ -173,7 +173,8 @@ namespace ValneTia.GUI
                     Projects.Add(new GetProjectsResponse.ProjectItem { name = "Create New Project", _id = NEW_PROJECT, attachmentsCreatePermissionValue = "NO" });
                 }
                 // Selecting a project here starts the group refresh in the SelectedProject setter.
-                SelectedProject = Projects[0];
+                // An empty list selects no project.
+                SelectedProject = Projects.FirstOrDefault();
             });
         }
 
@@ -287,8 +288,8 @@ namespace ValneTia.GUI
 
         /// <summary>
         /// This is async void, so callers cannot await it and it can finish after a later
-        /// selection. When the response is null, only FetchProblemEvent fires and
-        /// FinishRefreshEvent does not.
+        /// selection, whose fetch then wins. When the response is null, only FetchProblemEvent
+        /// fires and FinishRefreshEvent does not.
         /// </summary>
         private async void refreshGroups(GetProjectsResponse.ProjectItem _selectedProject)
         {
@@ -299,6 +300,11 @@ namespace ValneTia.GUI
             GetGroupsResponse response = await services.Groups.fetchGroups(_selectedProject._id);
 
             IsRefreshingGroups = false;
+            // A fetch for a project that is no longer selected is dropped.
+            if (_selectedProject != this._selectedProject)
+            {
+                return;
+            }
             if (response == null)
             {
                 if (FetchProblemEvent != null)
@@ -680,6 +686,10 @@ namespace ValneTia.GUI
         internal bool validInput()
         {
             List<string> errors = new List<string>();
+            if (SelectedProject == null)
+            {
+                errors.Add("project cannot be empty");
+            }
             if (IsNewProject && String.IsNullOrEmpty(NewProjectTitle))
             {
                 errors.Add("project name cannot be empty");

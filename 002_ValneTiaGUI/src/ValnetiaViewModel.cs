@@ -397,21 +397,28 @@ namespace ValneTia.GUI
                 }
                 //get all the attachments for the task to get their file ids
                 nTask.AttachmentFilesPaths = this.CreateTaskVM.getAttachmentPathsForId(nTask.OriginalEmail.EntryID);
+                // A retry uploads the files again, so the last try's attachments are dropped.
+                nTask.PendingTask.Attachments.Clear();
+                bool uploaded = true;
 
                 foreach (var path in nTask.AttachmentFilesPaths)
                 {
 
-                    // A failed upload (null) is dropped without a message, and the task is still
-                    // created without that file.
+                    // A failed upload (null) leaves the task uncreated, so it is shown as failed
+                    // and can be retried.
                     File attachment = await this.services.Uploads.uploadFile(path, (int progress) => { });
                     if (attachment != null)
                     {
                         attachment.AddedBy = null; //set this so it matches node attachment objects
                         nTask.PendingTask.Attachments.Add(attachment);
                     }
+                    else
+                    {
+                        uploaded = false;
+                    }
                 }
 
-                nTask.Created = await this.services.Tasks.createTask(nTask.PendingTask);
+                nTask.Created = uploaded && await this.services.Tasks.createTask(nTask.PendingTask);
             }
 
             handleTaskCreateFinish(taskQueue);
