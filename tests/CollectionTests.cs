@@ -211,6 +211,7 @@ namespace Tests
 
             Assert.Equal(2000, groups.findListPositionAfter("b"));
             Assert.Equal(3024, groups.findListPositionAfter("c"));
+            Assert.Equal(2024, new Models.Collections.Group(new List<Group> { new Group { Id = "a", ListPosition = 1000 } }).findListPositionAfter("a"));
         }
 
         [Fact]

@@ -30,6 +30,10 @@ namespace Tests
             Assert.False(setup.Database.IsInTransaction);
             Assert.Equal("Bob Stone", ((User)setup.Manager.get(EntityType.USER, "user-bob")).Fullname);
             Assert.Null(setup.Manager.get(EntityType.Contact, "c1"));
+
+            var broken = new List<KeyValuePair<EntityType, dynamic>> { new KeyValuePair<EntityType, dynamic>(EntityType.TASK, new Task[] { null }) };
+            Assert.ThrowsAny<System.Exception>(() => setup.Manager.loadEntities(broken));
+            Assert.False(setup.Database.IsInTransaction);
         }
 
         [Fact]
@@ -101,9 +105,11 @@ namespace Tests
         [Fact]
         public void AnotherMemberLeavingAProjectLosesOnlyTheirFollowsAndAssignments()
         {
+            task("t3").Followers.Add(new TaskFollower { UserId = "user-bob" });
             var members = project("p1").Members;
             members.Remove(members.Single(m => m.UserId == "user-bob"));
 
+            Assert.Equal("user-bob", task("t3").Followers.Single().UserId);
             Assert.Equal(new[] { "user-me" }, task("t1").Assigned.Select(a => a.UserId).ToArray());
             Assert.Equal(new[] { "user-cy" }, task("t1").Followers.Select(f => f.UserId).ToArray());
             Assert.Empty(task("t2").Assigned);
@@ -123,7 +129,11 @@ namespace Tests
         public void TheSignedInUserMovedToAssignedTasksKeepsOnlyTheirAssignedTasks()
         {
             setup.Manager.create(EntityType.TASK, new Dictionary<string, object> { { "_id", "t4" }, { "projectId", "p1" }, { "groupId", "g1" } }, false);
+            task("t1").Assigned.Add(new Assignment("user-bob", ManagerSetup.Me));
             project("p1").Members.Single(m => m.UserId == "user-me").PermissionGroup = PermissionGroup.ASSIGNED_TASKS;
+            var elsewhere = (Task)setup.Manager.create(EntityType.TASK, new Dictionary<string, object> { { "projectId", "nowhere" } }, false);
+            elsewhere.Assigned.Add(new Assignment("user-bob", ManagerSetup.Me));
+            elsewhere.Assigned.RemoveAt(0);
 
             Assert.NotNull(setup.Manager.get(EntityType.TASK, "t1"));
             Assert.Null(setup.Manager.get(EntityType.TASK, "t2"));
@@ -147,6 +157,9 @@ namespace Tests
         {
             Assert.Equal(GroupStyle.STYLE_3, setup.Manager.getStyleForGroup((Group)setup.Groups.get("g3")));
             Assert.Equal(GroupStyle.STYLE_10, setup.Manager.getStyleForGroup(null));
+            setup.Groups.Add(new Group { Id = "g8", ParentId = "gone", Style = GroupStyle.STYLE_6 });
+            Assert.Equal(GroupStyle.STYLE_6, setup.Manager.getStyleForGroup((Group)setup.Groups.get("g8")));
+            Assert.Equal(GroupStyle.STYLE_7, setup.Manager.getStyleForGroup(new Group { Id = "g9", Style = GroupStyle.STYLE_7 }));
         }
 
         [Fact]

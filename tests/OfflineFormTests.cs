@@ -66,6 +66,15 @@ namespace Tests
         }
 
         [Fact]
+        public void TheLocalTableHasAColumnForEveryStoredText()
+        {
+            Assert.NotNull(new SQLite.TableMapping(typeof(Task)).FindColumnWithPropertyName("SerializedCoverImage"));
+            Assert.NotNull(new SQLite.TableMapping(typeof(Project)).FindColumnWithPropertyName("SerializedPermissions"));
+            Assert.NotNull(new SQLite.TableMapping(typeof(AuthenticatedUser)).FindColumnWithPropertyName("SerializedFeatures"));
+            Assert.NotNull(new SQLite.TableMapping(typeof(ClientMessage)).FindColumnWithPropertyName("SerializedData"));
+        }
+
+        [Fact]
         public void ProjectMembersAndPermissionsSurviveSerializeAndDeserialize()
         {
             var project = new Project { Id = "p1", Permissions = new Permissions() };
@@ -73,8 +82,7 @@ namespace Tests
             project.Permissions["task"] = new Models.Entities.Permissions.Permission("YES");
             project.serialize();
 
-            var stored = new Project { SerializedMembers = project.SerializedMembers };
-            typeof(Project).GetProperty("SerializedPermissions").SetValue(stored, project.SerializedPermissions);
+            var stored = new Project { SerializedMembers = project.SerializedMembers, SerializedPermissions = project.SerializedPermissions };
             stored.deserialize();
 
             Assert.Equal(PermissionGroup.ADMIN, stored.getUserPermission("user-me"));
@@ -99,8 +107,8 @@ namespace Tests
                 SerializedSettings = user.SerializedSettings,
                 SerializedContacts = user.SerializedContacts,
                 SerializedTags = user.SerializedTags,
+                SerializedFeatures = user.SerializedFeatures,
             };
-            typeof(AuthenticatedUser).GetProperty("SerializedFeatures").SetValue(stored, user.SerializedFeatures);
             stored.deserialize();
 
             Assert.True(stored.Features.CanUseThemes);
@@ -138,8 +146,7 @@ namespace Tests
 
             var message = new ClientMessage(MessageType.UPDATE_ENTITY, new { entityId = "t1" });
             message.serialize();
-            var storedMessage = new ClientMessage();
-            typeof(ClientMessage).GetProperty("SerializedData").SetValue(storedMessage, message.SerializedData);
+            var storedMessage = new ClientMessage { SerializedData = message.SerializedData };
             storedMessage.deserialize();
 
             Assert.Equal(new DateTime(2026, 5, 1, 8, 0, 0), storedReminder.RemindAt.Date);
@@ -158,7 +165,11 @@ namespace Tests
             task["dueAt"] = JObject.Parse("{\"date\":\"2026-03-05T10:00:00\",\"isTimeSet\":true}");
             task["tags"] = JArray.Parse("[\"a\",\"b\"]");
             task["percentComplete"] = 40;
+            task["importance"] = 1;
             task.set("noSuchField", "ignored");
+            var member = new ProjectMember("user-me");
+            member["lockedReason"] = "MEMBERS_LIMIT";
+            member["lockedReason"] = null;
 
             Assert.Equal("By CLR name", task["name"]);
             Assert.Equal("p1", task.ProjectId);
@@ -166,6 +177,8 @@ namespace Tests
             Assert.Equal(new DateTime(2026, 3, 5, 10, 0, 0), task.DueAt.Date);
             Assert.Equal(new[] { "a", "b" }, task.Tags);
             Assert.Equal(40L, task.PercentComplete);
+            Assert.Equal(Importance.IMPORTANT, task.Importance);
+            Assert.Null(member.LockedReason);
             Assert.Equal("p1", task["projectId"]);
         }
 
@@ -186,6 +199,7 @@ namespace Tests
 
             Assert.Equal("k2", task.Comments.Single().Id);
             Assert.Equal(new[] { "later" }, task.Tags);
+            Assert.Equal(new DateTime(2026, 1, 1), JsonConvert.DeserializeObject<Models.Collections.Likes>("[{\"LikedAt\":\"2026-01-01T00:00:00\"}]").Single().LikedAt);
         }
     }
 }

@@ -80,6 +80,9 @@ namespace Tests
 
             all.Remove(older);
             Assert.Equal("i2", Assert.Single(feed).Id);
+            var edited = new TaskFeedItem { Id = "i2", TaskId = "t1" };
+            all[0] = edited;
+            Assert.Same(edited, Assert.Single(feed));
 
             feeds.getMoreFeedItems("t1", "i2");
             Assert.True(loader.Requests.TryTake(out requested, 5000));

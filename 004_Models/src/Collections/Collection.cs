@@ -55,6 +55,18 @@ namespace Models.Collections
         }
 
         /// <summary>
+        /// Clear raises a Reset that carries no OldItems, so the items are unsubscribed here first.
+        /// </summary>
+        protected override void ClearItems()
+        {
+            foreach (var item in this)
+            {
+                item.PropertyChanged -= Item_PropertyChanged;
+            }
+            base.ClearItems();
+        }
+
+        /// <summary>
         /// Forwards the original sender, so listeners learn which item changed and not just that
         /// the collection did.
         /// </summary>

@@ -49,10 +49,14 @@ namespace Models.Collections
                 // 2048 becomes 3072.
                 result = (long)lowerValue.ListPosition + 1024;
             }
+            else if (higherValue != null)
+            {
+                result = (long)higherValue.ListPosition / 2;
+            }
             else
             {
-                // With no neighbours on either side, higherValue is null and this line throws.
-                result = (long)higherValue.ListPosition / 2;
+                // With no positioned neighbours, the result is 1024 past the group itself.
+                result = (matchingGroup.ListPosition ?? 0) + 1024;
             }
 
             return result;

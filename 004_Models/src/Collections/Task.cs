@@ -405,9 +405,7 @@ namespace Models.Collections
         {
             return new Task(this.Where(t =>
              {
-                // Tasks with no assignee list are kept as well as ones assigned to the user;
-                // SingleOrDefault throws if the user appears more than once.
-                if (t.Assigned == null || (t.Assigned != null && t.Assigned.SingleOrDefault(ta => ta.UserId == userId) != null))
+                if (t.Assigned != null && t.Assigned.Any(ta => ta.UserId == userId))
                 {
                     return true;
                 }

@@ -153,16 +153,13 @@ namespace Models.Entities
 		[JsonIgnore]
 		public string SerializedTags { get; set; }
 
-		/// <summary>
-		/// The setter is private, so only serialize() can fill this value.
-		/// </summary>
 		[JsonIgnore]
-		public string SerializedFeatures { get; private set; }
+		public string SerializedFeatures { get; set; }
 
 		/// <summary>
 		/// Has no JsonIgnore, so it also appears in the entity's JSON output.
 		/// </summary>
-		public string SerializedDefaultPermissions { get; private set; }
+		public string SerializedDefaultPermissions { get; set; }
 
 		private string _timezone;
 		public string Timezone

@@ -200,7 +200,7 @@ namespace Models.Entities
 					IList propertyValueList = (IList)propertyValue;
 					int matchesCount = 1; // we must do trickery here because we can't remove in a enumeration
 					foreach (var item in propertyValueList)
-						if (item == valueToRemove) matchesCount++;
+						if (Equals(item, valueToRemove)) matchesCount++;
 					for (int i = 0; i < matchesCount; i++)
 						propertyValueList.Remove(valueToRemove); // remove all matches
 				}

@@ -35,9 +35,9 @@ namespace Models.Entities
         {
             get
             {
-                // A stored position wins. Otherwise one is built only when both X and Y exist:
-                // X=10, Y=20 gives (10, 20). With either missing the result is null.
-                return _position ?? ((this.X.HasValue && this.Y.HasValue) ? new Position(this.X.GetValueOrDefault(),Y.GetValueOrDefault()) : null);
+                // Built from X and Y when both exist, so a later change to either shows here:
+                // X=10, Y=20 gives (10, 20). With either missing the stored position is returned.
+                return (this.X.HasValue && this.Y.HasValue) ? new Position(this.X.GetValueOrDefault(),Y.GetValueOrDefault()) : _position;
             }
             set
             {

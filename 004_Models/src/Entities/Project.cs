@@ -140,11 +140,8 @@ namespace Models.Entities
     [JsonIgnore]
     public string SerializedMembers { get; set; }
 
-    /// <summary>
-    /// Only serialize can set this, so permissions reach storage only through it.
-    /// </summary>
     [JsonIgnore]
-    public string SerializedPermissions { get; private set; }
+    public string SerializedPermissions { get; set; }
 
     [Ignore]
     public Collections.Permissions Permissions { get { return _permissions; } set { _permissions = value; OnPropertyChanged("Permissions"); } }

@@ -84,16 +84,15 @@ namespace Models.Entities
 
                 if (underlyingType.IsEnum)
                 {
-                    // A null value reaches value.GetType() here and throws for enum properties.
-                    if (value.GetType() == underlyingType)
+                    // A null value is assigned as it is, so a nullable enum becomes null.
+                    if (value == null || value.GetType() == underlyingType)
                     {
                         property.SetValue(this, value);
                     }
                     else
                     {
-                        // Non-enum values are cast to string, so a numeric enum value that is not
-                        // already the enum type fails the cast.
-                        object enumVal = Enum.Parse(underlyingType, (string)value);
+                        // Other values are parsed from their text, so a name or a number works.
+                        object enumVal = Enum.Parse(underlyingType, value.ToString());
                         property.SetValue(this, Convert.ChangeType(enumVal, underlyingType));
                     }
                 }
@@ -108,7 +107,7 @@ namespace Models.Entities
                             property.SetValue(this, set);
                             return;
                         }
-                        else if (underlyingType == typeof(ObservableCollection<object>) && value.GetType() == typeof(Array))
+                        else if (underlyingType == typeof(ObservableCollection<object>) && value is Array)
                         {
                             var collection = new ObservableCollection<object>(((Array)value).Cast<object>().ToList());
                             property.SetValue(this, collection);

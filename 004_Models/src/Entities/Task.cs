@@ -276,10 +276,7 @@ namespace Models.Entities
     public string SerializedComments { get; set; }
     [JsonIgnore]
     public string SerializedRepeats { get; set; }
-    /// <summary>
-    /// Only serialize can set this, so the cover image reaches storage only through it.
-    /// </summary>
     [JsonIgnore]
-    public string SerializedCoverImage { get; private set; }
+    public string SerializedCoverImage { get; set; }
   }
 }

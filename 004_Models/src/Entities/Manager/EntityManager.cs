@@ -62,32 +62,39 @@ namespace Models.Entities.Manager
         /// <summary>
         /// Loads one entity type inside a single database transaction. It does nothing when a
         /// transaction is already open, so the caller must not wrap this in its own transaction.
+        /// The transaction is committed even when an entity fails, so later loads still run.
         /// </summary>
         private void loadEntities(EntityType type, dynamic data, bool saveOffline)
         {
             if (this.databaseManager.IsInTransaction == false)
             {
                 databaseManager.BeginTransaction();
-                // A collection payload adds each element separately. Anything else is treated as
-                // one entity.
-                if (data is System.Collections.IEnumerable)
+                try
                 {
-                    foreach (var element in data)
+                    // A collection payload adds each element separately. Anything else is treated as
+                    // one entity.
+                    if (data is System.Collections.IEnumerable)
                     {
-                        this.addEntityLocally(type, element, saveOffline);
+                        foreach (var element in data)
+                        {
+                            this.addEntityLocally(type, element, saveOffline);
+                        }
+                    }
+                    else
+                    {
+                        // The authenticated user is set and saved before it is added, so later
+                        // listeners that compare against getAuthenticatedUser() see the new user.
+                        if(type == Enums.EntityType.AUTHENTICATED_USER)
+                        {
+                            setAuthenticatedUser(data as AuthenticatedUser, true);
+                        }
+                        this.addEntityLocally(type, data, saveOffline);
                     }
                 }
-                else
+                finally
                 {
-                    // The authenticated user is set and saved before it is added, so later
-                    // listeners that compare against getAuthenticatedUser() see the new user.
-                    if(type == Enums.EntityType.AUTHENTICATED_USER)
-                    {
-                        setAuthenticatedUser(data as AuthenticatedUser, true);
-                    }
-                    this.addEntityLocally(type, data, saveOffline);
+                    databaseManager.Commit();
                 }
-                databaseManager.Commit();
             }
         }
 
@@ -235,7 +242,7 @@ namespace Models.Entities.Manager
 
             if (e.PropertyName == "ParentId")
             {
-                this.maybeRemoveUnassignedEntities(group.ParentId);
+                this.maybeRemoveUnassignedEntities(group.ProjectId);
             }
 
             if (e.PropertyName == "Archived" && group.Archived)
@@ -368,8 +375,8 @@ namespace Models.Entities.Manager
 
             var collection = this.getCollection(EntityType.PROJECT) as Models.Collections.Project; 
             var project = (collection.get(task.ProjectId)) as Project;
-            var projectMember = project.Members.FirstOrDefault(pm => pm.UserId == this.getAuthenticatedUser().Id);
-            if (projectMember.PermissionGroup != PermissionGroup.ASSIGNED_TASKS)
+            var projectMember = project?.Members.FirstOrDefault(pm => pm.UserId == this.getAuthenticatedUser().Id);
+            if (projectMember == null || projectMember.PermissionGroup != PermissionGroup.ASSIGNED_TASKS)
             {
                 return;
             }
@@ -419,6 +426,7 @@ namespace Models.Entities.Manager
                 {
                     var taskFollowerToDelete = task.Followers.FirstOrDefault(f => f.UserId == projectMember.UserId);
                     task.Followers.Remove(taskFollowerToDelete);
+                    this.saveEntity(task);
                 }
             }
 
@@ -539,8 +547,8 @@ namespace Models.Entities.Manager
 
         /// <summary>
         /// Only removed members matter here. When the authenticated user leaves, the whole project
-        /// is cleared locally. For anyone else, only their follower and assignment entries are
-        /// stripped.
+        /// is cleared locally. For anyone else, only their follower and assignment entries on the
+        /// project's tasks are stripped.
         /// </summary>
         private void projectMembersChanged(Project project, System.Collections.Specialized.NotifyCollectionChangedEventArgs changeEvent)
         {
@@ -562,7 +570,7 @@ namespace Models.Entities.Manager
 
         private void removeMemberFromProject(Project project, ProjectMember member)
         {
-            Models.Collections.Task collection = this.getCollection(EntityType.TASK);
+            Models.Collections.Task collection = this.getCollection(EntityType.TASK).filterByProject(project.Id);
             var tasksWithFollower = collection.filterByFollower(member.UserId);
             foreach (var task in tasksWithFollower)
             {
@@ -631,7 +639,7 @@ namespace Models.Entities.Manager
 
             Models.Collections.Group collection = this.getCollection(EntityType.GROUP) as Models.Collections.Group;
             var id = group.Id;
-            // The loop stops at a group with no parent, or when the id is not in the collection.
+            // The loop stops at a group whose parent is unset or not in the collection.
             while (collection.get(id) != null)
             {
                 string parentId = null;
@@ -639,13 +647,14 @@ namespace Models.Entities.Manager
                 {
                     parentId = (collection.get(id) as Group).ParentId;
                 }
-                if(parentId == null)
+                if(parentId == null || collection.get(parentId) == null)
                 {
                     break;
                 }
                 id = parentId;
             }
-            var parentGroup = collection.get(id) as Group;
+            // A group that is not in the collection gives its own style.
+            var parentGroup = (collection.get(id) as Group) ?? group;
             return parentGroup.Style;
         }
 
@@ -659,8 +668,8 @@ namespace Models.Entities.Manager
             {
                 var collectionObject = collection.Value;
                 collectionObject.Clear();
-                this.setAuthenticatedUser(null, true);
             }
+            this.setAuthenticatedUser(null, true);
         }
     }
 }

@@ -37,7 +37,7 @@ namespace Models.Entities.Messages
 		public string UserId { get; set;}
 
 
-		public string SerializedData { get; private set;}
+		public string SerializedData { get; set;}
 
 		/// <summary>
 		/// Call before saving, because Data itself is not stored; a null Data leaves the previous

@@ -229,7 +229,10 @@ namespace Models.Entities.Patches
 				{
 					// if the value to match on is not set only match models where it is not set either
 					if (matchObj[matchAttribute] == null)
-						return model[matchAttribute] == null;
+					{
+						if (model[matchAttribute] != null)
+							return false;
+					}
 					else
 					{
 						object modelValue = model[matchAttribute];
@@ -282,7 +285,7 @@ namespace Models.Entities.Patches
 					if (entity.hasMatches(attributeName,matchFunc))
 					{
 						//replace the matching element rather than pushing a new one
-						entity.replaceFirstAndRemoveRemaining(attributeName, patch.Value, patch.Value);
+						entity.replaceFirstAndRemoveRemaining(attributeName, patch.Value, matchFunc);
 						return;
 					}
 					//if match not found push new JSON object
@@ -301,7 +304,7 @@ namespace Models.Entities.Patches
 					}
 				}
 			}
-			else if (patch.P0.push == true)
+			else if (patch.P0 != null && patch.P0.push == true)
 			{
 				//e.g. add folder to list of folders checks the value of push and if true pushes the change
 				entity.push(attributeName, patch.Value);
@@ -342,7 +345,7 @@ namespace Models.Entities.Patches
 					return;
 				}
 			}
-			else
+			else if (patch.P0 != null)
 			{//remove key and value from map
 				// Typed match objects are flattened by reflection; matchObject is flattened once
 				// more so popObject always gets a dictionary.

@@ -32,24 +32,24 @@ namespace ViewModels.Views.Windows
 		}
 
 		/// <summary>
-		/// Additions are handled before removals, so a replace event inserts the new item and then
-		/// removes the old one by ID.
+		/// Removals are handled before additions, so a replace event removes the old item by ID and
+		/// then inserts the new one, even when both have the same ID.
 		/// </summary>
 		private void feedItems_CollectionChanged (object sender, NotifyCollectionChangedEventArgs e)
 		{
-			if (e.NewItems != null && e.NewItems.Count > 0)
-			{
-				foreach (TaskFeedItem item in e.NewItems)
-				{
-					addFeedItem (item);
-				}
-			}
-
 			if (e.OldItems != null && e.OldItems.Count > 0)
 			{
 				foreach (TaskFeedItem item in e.OldItems)
 				{
 					removeFeedItem (item);
+				}
+			}
+
+			if (e.NewItems != null && e.NewItems.Count > 0)
+			{
+				foreach (TaskFeedItem item in e.NewItems)
+				{
+					addFeedItem (item);
 				}
 			}
 		}
@@ -75,8 +75,10 @@ namespace ViewModels.Views.Windows
 		{
 			if (feedItems.ContainsKey (taskId))
 			{
+				// The feed is looked up here, not on the background thread, so the dictionary is
+				// only touched by the caller's thread.
+				TaskFeedInformation feedInformation = feedItems [taskId];
 				System.Threading.Tasks.Task.Run (() => {
-					TaskFeedInformation feedInformation = feedItems [taskId];
 					FeedItemEvents.getFeedItems (feedInformation, taskId);
 				});
 			}
