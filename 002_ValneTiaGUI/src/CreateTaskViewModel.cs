@@ -831,7 +831,7 @@ namespace ValneTia.GUI
             {
                 SelectedGroup = Groups[0];
             }
-            if(SelectedProject._id == NEW_PROJECT)
+            if(SelectedProject != null && SelectedProject._id == NEW_PROJECT)
             {
                 // Setting the project runs the setter again, which refreshes groups for
                 // Projects[0].
