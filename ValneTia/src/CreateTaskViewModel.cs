@@ -481,7 +481,7 @@ namespace ValneTia.GUI
                 // hour of 9 gives 09:00.
                 if (DueTimeVM.IsTimeSet )
                 {
-                    time = time.AddHours((double)DueTimeVM.SelectedHour.GetValueOrDefault()).AddMinutes((double)DueTimeVM.SelectedMinute.GetValueOrDefault());
+                    time = time.AddHours(DueTimeVM.SelectedHour.GetValueOrDefault()).AddMinutes(DueTimeVM.SelectedMinute.GetValueOrDefault());
                 }
 
                 // The flag lets the receiver tell an all-day date from a date that really has a
@@ -581,7 +581,7 @@ namespace ValneTia.GUI
                 // IsTimeSet is true.
                 if (StartTimeVM.IsTimeSet )
                 {
-                    time = time.AddHours((double)StartTimeVM.SelectedHour.GetValueOrDefault()).AddMinutes((double)StartTimeVM.SelectedMinute.GetValueOrDefault());
+                    time = time.AddHours(StartTimeVM.SelectedHour.GetValueOrDefault()).AddMinutes(StartTimeVM.SelectedMinute.GetValueOrDefault());
                 }
 
                 return new UserDate(time, StartTimeVM.IsTimeSet);

@@ -314,8 +314,7 @@ namespace ValneTia.GUI
             {
                 // Only the calendar date is kept. For example, 2 Mar 14:30 becomes 00:00 that day
                 // in the round-trip format with offset, such as "...T00:00:00.0000000+01:00".
-                DateTime dueWithTime = CreateTaskVM.DueDate.Date;
-                dueDate = dueWithTime.ToString("yyyy-MM-ddTHH\\:mm\\:ss.fffffffzzz");
+                dueDate = CreateTaskVM.DueDate.Date.ToString("yyyy-MM-ddTHH\\:mm\\:ss.fffffffzzz");
             }
             if (CreateTaskVM.IsStartDateSet)
             {
@@ -350,7 +349,7 @@ namespace ValneTia.GUI
                     StartAt = CreateTaskVM.StartDate,
                     DueAt = CreateTaskVM.DueDate
                 };
-                taskQueue.Add(new CreateTaskItem { PendingTask = task, OriginalEmail = (MailItem)_mailItems[0] });
+                taskQueue.Add(new CreateTaskItem { PendingTask = task, OriginalEmail = _mailItems[0] });
 
             }
             //just dump all the selected items in as tasks
@@ -511,11 +510,11 @@ namespace ValneTia.GUI
                 // The value is set through the add-in dispatcher because SetValue on a
                 // DependencyProperty must run on the owning thread. The refresh-finished event can
                 // arrive from another thread.
-                Globals.ThisAddIn.Dispatcher.Invoke((System.Action)(() =>
+                Globals.ThisAddIn.Dispatcher.Invoke(() =>
                 {
                     SetValue(ValnetiaViewModel.IsRefreshingProperty, value);
                     OnPropertyChanged("IsRefreshing");
-                }));
+                });
 
             }
         }

@@ -133,8 +133,7 @@ namespace Models.Collections
         {
             // Compares calendar days only, so a task due at 23:59 matches a dueDate of 00:00 on
             // that day.
-            var filteredTasks = new Task(this.Where(x => x.DueAt != null && 0 == x.DueAt.Date.Date.CompareTo(dueDate.Date)).ToList());
-            return filteredTasks;
+            return new Task(this.Where(x => x.DueAt != null && 0 == x.DueAt.Date.Date.CompareTo(dueDate.Date)).ToList());
         }
 
         /// <summary>
@@ -147,8 +146,7 @@ namespace Models.Collections
         {
             // Both ends are inclusive by day, e.g. range 3rd to 5th keeps tasks due any time on
             // the 3rd, 4th or 5th; if dueDate1 is after dueDate2 nothing matches.
-            var filteredTasks = new Task(this.Where(x => x.DueAt != null && x.DueAt.Date.Date >= dueDate1.Date && x.DueAt.Date.Date <= dueDate2.Date).ToList());
-            return filteredTasks;
+            return new Task(this.Where(x => x.DueAt != null && x.DueAt.Date.Date >= dueDate1.Date && x.DueAt.Date.Date <= dueDate2.Date).ToList());
         }
 
         /// <summary>

@@ -154,7 +154,7 @@ namespace ValneTia.GUI.Status
         {
             //If only one item, open it directly
 
-            string url = "";
+            string url;
             if (this.SuccessCount == 1)
             {
                var successItem = this.Successes.First();
@@ -198,8 +198,7 @@ namespace ValneTia.GUI.Status
         /// </summary>
         internal void updateSuccesses(List<CreateTaskItem> successes)
         {
-            var handler = Globals.ThisAddIn.Dispatcher;
-            handler.Invoke(() =>
+            Globals.ThisAddIn.Dispatcher.Invoke(() =>
             {
                 this.Successes.Clear();
                 foreach (var itm in successes)
@@ -220,8 +219,7 @@ namespace ValneTia.GUI.Status
         /// </summary>
         internal void updateFails(List<CreateTaskItem> fails)
         {
-            var handler = Globals.ThisAddIn.Dispatcher;
-            handler.Invoke(() =>
+            Globals.ThisAddIn.Dispatcher.Invoke(() =>
             {
                 this.Errors.Clear();
                 foreach (var itm in fails)

@@ -392,12 +392,12 @@ namespace Models.Entities.Manager
         {
             Models.Collections.Task taskCollection = this.getCollection(EntityType.TASK);
             var projectTasks = taskCollection.filterByProject(project.Id);
-            var tasks = projectTasks.filterByNotAssigned(this.authenticatedUser.Id) as Models.Collections.Task;
+            var tasks = projectTasks.filterByNotAssigned(this.authenticatedUser.Id);
             Models.Collections.Group groupCollection = this.getCollection(EntityType.GROUP);
             // The groups are resolved from the task lists before anything is removed, because the
             // group ids come from those tasks; a group that still holds an assigned task stays.
             var assignedGroupIds = projectTasks.filterByAssigned(this.authenticatedUser.Id).getGroupIds();
-            var groups = groupCollection.filterByGroupIds(tasks.getGroupIds().Except(assignedGroupIds).ToList()) as Models.Collections.Group;
+            var groups = groupCollection.filterByGroupIds(tasks.getGroupIds().Except(assignedGroupIds).ToList());
 
             foreach (var group in groups)
             {
@@ -420,8 +420,8 @@ namespace Models.Entities.Manager
             Models.Collections.Task taskCollection = this.getCollection(EntityType.TASK);
             if (newPermissionGroup == PermissionGroup.ASSIGNED_TASKS)
             {
-                var projectTasksWithFollower = taskCollection.filterByProject(project.Id).filterByFollower(projectMember.UserId) as Models.Collections.Task;
-                var nonAssignedTasks = projectTasksWithFollower.filterByNotAssigned(projectMember.UserId) as Models.Collections.Task;
+                var projectTasksWithFollower = taskCollection.filterByProject(project.Id).filterByFollower(projectMember.UserId);
+                var nonAssignedTasks = projectTasksWithFollower.filterByNotAssigned(projectMember.UserId);
                 foreach (var task in nonAssignedTasks)
                 {
                     var taskFollowerToDelete = task.Followers.FirstOrDefault(f => f.UserId == projectMember.UserId);

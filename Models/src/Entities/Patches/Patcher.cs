@@ -277,7 +277,7 @@ namespace Models.Entities.Patches
 			if (patch.P0 is JObject)
 			{
 				JObject jsonObject = (JObject)patch.P0;
-				Dictionary<string,object> matchObj = ((JObject)jsonObject).ToObject<Dictionary<string ,object>>();
+				Dictionary<string,object> matchObj = jsonObject.ToObject<Dictionary<string ,object>>();
 				if(matchObj.ContainsKey(MATCH_OBJECT)){
 					dynamic matchFunc = patch.P0.matchObject.ToObject<Dictionary<string, object>>();
 					// The match criteria are passed as a dictionary, so hasMatches sees the same
@@ -314,7 +314,7 @@ namespace Models.Entities.Patches
 			string attributeName = getAttributeName(patch);    
 			if (patch.P0 is JObject){
 				JObject jsonObject = (JObject)patch.P0;
-				Dictionary<string,object> matchObj = ((JObject)jsonObject).ToObject<Dictionary<string ,object>>();
+				Dictionary<string,object> matchObj = jsonObject.ToObject<Dictionary<string ,object>>();
 				if (matchObj.ContainsKey(MATCH_VALUE))
 				{
 					//{"op":"remove","path":"/assets/listener","matchValue":{"matchKey":"id","matchString":"30"}} 
@@ -331,7 +331,7 @@ namespace Models.Entities.Patches
 				JProperty jsonObject = (JProperty)patch.P0;
 				// Converting a single JProperty to a dictionary fails unless its value shape
 				// allows it.
-				Dictionary<string, object> matchObj = ((JProperty)jsonObject).ToObject<Dictionary<string ,object>>();
+				Dictionary<string, object> matchObj = jsonObject.ToObject<Dictionary<string ,object>>();
 				if (matchObj.ContainsKey(MATCH_VALUE))
 				{
 					//{"op":"remove","path":"/assets/listener","matchValue":{"matchKey":"id","matchString":"30"}} 

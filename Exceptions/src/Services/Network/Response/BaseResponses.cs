@@ -30,8 +30,7 @@ namespace Services.Network.Response
         /// </summary>
         public List<KeyValuePair<EntityType, object>> getEntities()
         {
-            List<KeyValuePair<EntityType, object>> e = sortedEntities(entities);
-            return e;
+            return sortedEntities(entities);
         }
 
         /// <summary>
