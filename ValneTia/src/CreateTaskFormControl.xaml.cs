@@ -79,7 +79,7 @@ namespace ValneTia.GUI
             if (possible.Count == 0)
             {
                 ((CreateTaskViewModel)DataContext).SelectedGroup = list
-                    .SingleOrDefault(g => g._id == "CREATE_GROUP");
+                    .SingleOrDefault(g => g._id == CreateTaskViewModel.CREATE_GROUP);
             }
         }
 
@@ -97,7 +97,7 @@ namespace ValneTia.GUI
             if (possible.Count == 0)
             {
                 ((CreateTaskViewModel)DataContext).SelectedProject = list
-                  .SingleOrDefault(g => g._id == "New");
+                  .SingleOrDefault(g => g._id == CreateTaskViewModel.NEW_PROJECT);
             }
 
         }

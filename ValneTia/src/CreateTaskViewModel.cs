@@ -64,7 +64,7 @@ namespace ValneTia.GUI
                 // so a 25,000,000-byte file shows the error, but 19,999,999 does not.
                 var invalidAttachments = Attachments
                     .SelectMany(a => a.Attachments)
-                    .Where(a => a.Attachment.Size > 20000000);
+                    .Where(a => a.Attachment.Size > AttachmentViewModel.LIMIT);
                 // The error appears when any attachment is too large, whether or not it is
                 // selected.
                 if (invalidAttachments.ToList().Count == 0) return Visibility.Collapsed;
@@ -129,9 +129,9 @@ namespace ValneTia.GUI
                 Efforts = new ObservableCollection<ImageComboBoxItem>();
                 // The order is Large, Medium, Small. Index 1 is therefore Medium, and resetState
                 // relies on that index too.
-                Efforts.Add(new ImageComboBoxItem(TaskSize.LARGE, new BitmapImage(new Uri("pack://application:,,,/Resources;component/Images/big.png", UriKind.Absolute)), "Large"));
-                Efforts.Add(new ImageComboBoxItem(TaskSize.MEDIUM, new BitmapImage(new Uri("pack://application:,,,/Resources;component/Images/medium.png", UriKind.Absolute)), "Medium"));
-                Efforts.Add(new ImageComboBoxItem(TaskSize.SMALL, new BitmapImage(new Uri("pack://application:,,,/Resources;component/Images/small.png", UriKind.Absolute)), "Small"));
+                Efforts.Add(new ImageComboBoxItem(TaskSize.LARGE, new BitmapImage(new Uri("pack://application:,,,/Resources;component/Images/big.png", UriKind.Absolute)), Levels.BIG));
+                Efforts.Add(new ImageComboBoxItem(TaskSize.MEDIUM, new BitmapImage(new Uri("pack://application:,,,/Resources;component/Images/medium.png", UriKind.Absolute)), Levels.MEDIUM));
+                Efforts.Add(new ImageComboBoxItem(TaskSize.SMALL, new BitmapImage(new Uri("pack://application:,,,/Resources;component/Images/small.png", UriKind.Absolute)), Levels.SMALL));
                 SelectedEffortItem = Efforts[1];
 
                 Projects = new ObservableCollection<GetProjectsResponse.ProjectItem>();
