@@ -420,7 +420,7 @@ namespace ValneTia.GUI
         /// Reading this property has a side effect. Whenever the result is false it clears
         /// NewProjectTitle, so a plain read can erase a typed project name.
         /// </summary>
-        public bool IsNewProject //only call AFTER OldSElected is set as this will cause a re-render
+        public bool IsNewProject //only call AFTER OldSelected is set as this will cause a re-render
         {
             get
             {
@@ -606,7 +606,7 @@ namespace ValneTia.GUI
         /// Reading this property has a side effect. Whenever the result is false it clears
         /// NewGroupName, and the same applies during a group refresh.
         /// </summary>
-        public bool IsNewGroup //only call AFTER OldSElected is set as this will cause a re-render
+        public bool IsNewGroup //only call AFTER OldSelected is set as this will cause a re-render
         {
             get
             {

@@ -308,8 +308,8 @@ namespace Models.Entities
 				var matchingItems = Match.Object.findObjectMatches(matchObject, propertyList);
 				if (matchingItems[0] is ReflectedModel)
 				{
-					ReflectedModel ttMatch = (ReflectedModel)matchingItems[0];
-					ttMatch[attributeName] = newValue;
+					ReflectedModel firstMatch = (ReflectedModel)matchingItems[0];
+					firstMatch[attributeName] = newValue;
 				}
 				if (matchingItems.Count > 1)
 				{

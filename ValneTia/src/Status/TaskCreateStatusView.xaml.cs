@@ -1,7 +1,7 @@
 using System.Windows;
 using System.Windows.Controls;
 
-namespace ValneTia.GUI.status
+namespace ValneTia.GUI.Status
 {
     /// <summary>
     /// Interaction logic for TaskCreateStatusView.xaml

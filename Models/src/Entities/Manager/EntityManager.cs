@@ -192,11 +192,11 @@ namespace Models.Entities.Manager
                         // The previous value is parsed case-insensitively. It stays NONE when
                         // there was no previous value or the text does not match a PermissionGroup
                         // name.
-                        var previousPermisionGroup = projectMember.previous("PermissionGroup");
+                        var previousPermissionGroup = projectMember.previous("PermissionGroup");
                         PermissionGroup previousPermissionGroupEnumValue = PermissionGroup.NONE;
-                        if(previousPermisionGroup != null)
+                        if(previousPermissionGroup != null)
                         {
-                            Enum.TryParse(previousPermisionGroup.ToString(), true, out previousPermissionGroupEnumValue);
+                            Enum.TryParse(previousPermissionGroup.ToString(), true, out previousPermissionGroupEnumValue);
                         }
                         this.processProjectMemberPermissionGroupChanged(project, projectMember, projectMember.PermissionGroup, previousPermissionGroupEnumValue);
                     } else if(changeEvent.PropertyName.Equals("LockedReason", StringComparison.InvariantCultureIgnoreCase))

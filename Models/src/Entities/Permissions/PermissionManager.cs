@@ -47,12 +47,12 @@ namespace Models.Entities.Permissions
 				} 
 				else
 				{
-					int lastSeperatorIndex = permissionKey.LastIndexOf ('/');
-					if (lastSeperatorIndex == -1)
+					int lastSeparatorIndex = permissionKey.LastIndexOf ('/');
+					if (lastSeparatorIndex == -1)
 					{
 						throw new MissingFieldException(String.Format("Could not get permission. permission={0}.",permission));
 					}
-					permissionKey = permissionKey.Substring (0, lastSeperatorIndex);
+					permissionKey = permissionKey.Substring (0, lastSeparatorIndex);
 				}
 			}
 
