@@ -42,7 +42,7 @@ namespace Prism.Commands
     public class DelegateCommand : DelegateCommand<object>
     {
         public DelegateCommand(Action execute, Func<bool> canExecute = null)
-            : base(parameter => execute(), canExecute == null ? (Func<object, bool>)null : parameter => canExecute())
+            : base(parameter => execute(), canExecute == null ? null : parameter => canExecute())
         {
         }
     }
